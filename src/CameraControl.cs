@@ -36,8 +36,8 @@ public class CameraControl : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 
-		// Follows only on z, and only from READY up to but not including GAMEOVER.
-		if (playerCtrl != null && playerCtrl.step < UmatobiDefines.GAME_STEP.GAMEOVER  && playerCtrl.step >= UmatobiDefines.GAME_STEP.READY){
+		// Follows only on z, and only from RUN up to but not including MISS.
+		if (playerCtrl != null && playerCtrl.step < PlayerControl.STEP.MISS  && playerCtrl.step >= PlayerControl.STEP.RUN){
 			transform.position = new Vector3(transform.position.x, transform.position.y, player.transform.position.z + offset.z);
 		}
 	}

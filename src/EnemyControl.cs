@@ -66,7 +66,7 @@ public class EnemyControl : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		if (player == null || player.step < UmatobiDefines.GAME_STEP.READY)
+		if (player == null || player.step < PlayerControl.STEP.RUN)
 			return;
 		
 		try{

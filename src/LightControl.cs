@@ -20,8 +20,8 @@ public class LightControl : MonoBehaviour {
 	}
 	
 	void Update () {
-		// Follows only on z, from READY up to but not including GAMEOVER.
-		if (playerCtrl != null && playerCtrl.step >= UmatobiDefines.GAME_STEP.READY && playerCtrl.step < UmatobiDefines.GAME_STEP.GAMEOVER){
+		// Follows only on z, from RUN up to but not including MISS.
+		if (playerCtrl != null && playerCtrl.step >= PlayerControl.STEP.RUN && playerCtrl.step < PlayerControl.STEP.MISS){
 			transform.position = new Vector3(transform.position.x, transform.position.y, player.transform.position.z + offset.z);
 		}
 	}
