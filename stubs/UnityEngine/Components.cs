@@ -6,9 +6,9 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
 	[Flags]
-	public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotation = 112 }
+	public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezeRotation = 112 }
 
-	public enum ForceMode { Force, Impulse }
+	public enum ForceMode { Impulse = 1 }
 
 	public class Rigidbody : Component
 	{
