@@ -194,9 +194,7 @@ public class Jobs : Session
 	public void MissShowsTheResultAndSavesTheCoins()
 	{
 		Run(0, "TotalCoin=5\nhighScoreKey=0\n");
-		Play("wait 1");
-		Ahead(GameObject.FindGameObjectsWithTag("Coin").First(), 0.5f, 0.5f);
-		Play("wait 0.5");
+		TakeACoin();
 		Miss();
 		Assert.Equal("1 coin", Gui("Result_coin").text);
 		Assert.Equal("HighScore: 1 coin", Gui("HighScoreLabel").text);
@@ -221,9 +219,7 @@ public class Jobs : Session
 	public void RetryKeepsTheCharacterAndTitleLetsAnotherBeChosen()
 	{
 		Run(1, AllUnlocked);
-		Play("wait 1");
-		Ahead(GameObject.FindGameObjectsWithTag("Coin").First(), 0.5f, 0.5f);
-		Play("wait 0.5");
+		TakeACoin();
 		Miss();
 		GameObject first = Rider;
 		Play("click Retry", "wait 0.4");

@@ -21,9 +21,7 @@ public class Rules : Session
 	public void WalletUnlocksAndHighScoreSurviveARestart()
 	{
 		Run(1, "TotalCoin=5\nCanSelectPlayer1=1\n");
-		Play("wait 1");
-		Ahead(GameObject.FindGameObjectsWithTag("Coin").First(), 0.5f, 0.5f);
-		Play("wait 0.5");
+		TakeACoin();
 		Miss();
 		scene = Commands.Start(Prefs);
 		Play("click Start", "wait 1.6", "press RightSelect", "wait 1");

@@ -55,6 +55,14 @@ public class Session : IDisposable
 		go.transform.position = new Vector3(Rider.transform.position.x, y, Z + distance);
 	}
 
+	// Puts the first coin that has appeared just ahead of the rider, and runs through it.
+	protected static void TakeACoin()
+	{
+		Play("wait 1");
+		Ahead(GameObject.FindGameObjectsWithTag("Coin").First(), 0.5f, 0.5f);
+		Play("wait 0.5");
+	}
+
 	protected static GameObject Enemy() { return GameObject.FindGameObjectsWithTag("Enemy").Select(e => e.transform.parent.gameObject).First(e => e.transform.position.z < Z && e.name != "Enemy0(Clone)"); }
 
 	// Runs on a little, taking the enemies ahead out of the rider's way.
