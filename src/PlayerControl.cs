@@ -296,12 +296,12 @@ public class PlayerControl : MonoBehaviour
                 yield return null;
             }
         }
-        // After a miss the miss animation must not be overwritten with idle.
+        // After a miss neither idle nor RUN may overwrite the miss.
         if (!isColliedEnemy)
         {
             animation.Play(ANIMATION_IDLE);
+            next_step = STEP.RUN;
         }
-        next_step = STEP.RUN;
     }
 
     private IEnumerator AnimationF16(int i_jumpType)

@@ -343,7 +343,6 @@ public class SceneControl : MonoBehaviour
 				canSelectCaracter=(PlayerPrefs.GetInt(CAN_SELECT_PLAYER_KEY+playerIndex,0)!=0);
 				break;
 			case STEP.GAME:
-				showStageLabel(1);
 				// A special value of "-" means the character has no special move.
 				if(characterStatus.special[playerIndex]=="-" || playerIndex==5){
 					enableSpecial=false;
@@ -394,6 +393,7 @@ public class SceneControl : MonoBehaviour
 				// already exists it is reused, so only the first entry after the title creates the
 				// chosen character.
 				SetupGame();
+				showStageLabel(1);
 				// This is read after SetupGame resets Score, and captures the high score as it
 				// stood before this run.
 				prevHighScore=FindObjectOfType<Score>().GetHighScore();
@@ -623,7 +623,7 @@ public class SceneControl : MonoBehaviour
 			// and 0.001 must match the gate in Update.
 			if(alpha>0.1f){
 
-				float deltaTime = Mathf.Clamp01(Time.deltaTime);
+				float deltaTime = Event.current.type==EventType.Repaint ? Mathf.Clamp01(Time.deltaTime) : 0;
 
 				alpha-=deltaTime*2;
 
@@ -632,7 +632,7 @@ public class SceneControl : MonoBehaviour
 			}
 			else if (alpha>0.001f) {
 
-				float deltaTime = Mathf.Clamp01(Time.deltaTime);
+				float deltaTime = Event.current.type==EventType.Repaint ? Mathf.Clamp01(Time.deltaTime) : 0;
 				alpha-=deltaTime*0.1f;
 
 				GUI.color = new Color(1,1,1,Mathf.Clamp(alpha,0.0f,1.0f));
@@ -673,7 +673,7 @@ public class SceneControl : MonoBehaviour
 		case STEP.GAME:
 			if(isChangingTheme){
 
-				float deltaTime = Mathf.Clamp01(Time.deltaTime);
+				float deltaTime = Event.current.type==EventType.Repaint ? Mathf.Clamp01(Time.deltaTime) : 0;
 
 				alpha+=deltaTime;
 
@@ -723,7 +723,7 @@ public class SceneControl : MonoBehaviour
 			// resetGame set alpha to 1 on entry. Opacity is alpha*2 clamped, so the screen stays
 			// fully black until alpha falls below 0.5 and then fades out. At about 1 s alpha
 			// passes 0.01 and the game restarts.
-			float t = Mathf.Clamp01(Time.deltaTime);
+			float t = Event.current.type==EventType.Repaint ? Mathf.Clamp01(Time.deltaTime) : 0;
 			alpha-=t;
 			alpha=Mathf.Max(0f,alpha);
 			GUI.color = new Color(0,0,0,Mathf.Clamp(alpha*2,0.0f,1.0f));

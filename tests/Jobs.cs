@@ -126,6 +126,10 @@ public class Jobs : Session
 		Play("press Special", "wait 1.2");
 		Assert.False(enemy.activeSelf);
 		Assert.Equal(PlayerControl.STEP.RUN, Rider.GetComponent<PlayerControl>().step);
+		Play("press Special", "wait 0.55");
+		Ahead(Enemy(), 0.05f, 0);
+		Play("wait 1.2");
+		Assert.Single(output.ToString().Split('\n'), line => line == "miss!!");
 
 		Run(3, AllUnlocked);
 		enemy = Enemy();

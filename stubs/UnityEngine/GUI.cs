@@ -41,6 +41,15 @@ namespace UnityEngine
 		public static void DrawTexture(Rect rect, Texture image) { Draw("texture", rect, null, null, image); }
 	}
 
+	// The event that OnGUI is called for: the engine calls it for Layout, then for Repaint, each frame.
+	public enum EventType { Repaint, Layout }
+
+	public class Event
+	{
+		public static Event current = new Event();
+		public EventType type;
+	}
+
 	public class GUIStyleState
 	{
 		public Texture2D background;
