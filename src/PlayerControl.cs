@@ -162,7 +162,7 @@ public class PlayerControl : MonoBehaviour
                 }
                 else
                 {
-                    StartCoroutine(AnimationF16(jumpType));
+                    StartCoroutine(AnimationFlatJump(jumpType));
                 }
 				break;
 			case STEP.SPECIAL:
@@ -253,10 +253,10 @@ public class PlayerControl : MonoBehaviour
                 yield return null;
             }
             GameObject bulletGO = (GameObject)Instantiate(this.bulletGO);
-            // The spawn offsets reuse the constants: 0.2 above and 0.1 ahead of the rider.
+            // The bullet spawns 0.2 above and 0.1 ahead of the rider.
             bulletGO.transform.position = new Vector3(transform.position.x,
-                                                      transform.position.y + Y_MISS_FORCE_POWER,
-                                                      transform.position.z + GROUND_HEIGHT);
+                                                      transform.position.y + 0.2f,
+                                                      transform.position.z + 0.1f);
             bulletGO.GetComponent<BulletControl>().isCollectCoin = false;
             bulletGO.GetComponent<BulletControl>().player = this;
 
@@ -279,8 +279,8 @@ public class PlayerControl : MonoBehaviour
         {
             GameObject bulletGO = (GameObject)Instantiate(this.bulletGO);
             bulletGO.transform.position = new Vector3(transform.position.x,
-                                                      transform.position.y + Y_MISS_FORCE_POWER,
-                                                      transform.position.z + GROUND_HEIGHT);
+                                                      transform.position.y + 0.2f,
+                                                      transform.position.z + 0.1f);
             bulletGO.GetComponent<BulletControl>().isCollectCoin = true;
             bulletGO.GetComponent<BulletControl>().player = this;
 
@@ -304,7 +304,7 @@ public class PlayerControl : MonoBehaviour
         }
     }
 
-    private IEnumerator AnimationF16(int i_jumpType)
+    private IEnumerator AnimationFlatJump(int i_jumpType)
     {
         // Only rotation stays frozen, so the sideways impulse can move the rider on X.
         this.rigidbody.constraints = RigidbodyConstraints.FreezeRotation;
@@ -326,12 +326,11 @@ public class PlayerControl : MonoBehaviour
         rigidbody.AddForce(vecStart, ForceMode.Impulse);
         if (playerIndex == 6)
         {
-            // The wait times reuse the force constants as seconds.
-            yield return new WaitForSeconds(Y_MISS_FORCE_POWER);
+            yield return new WaitForSeconds(0.2f);
         }
         else
         {
-            yield return new WaitForSeconds(Y_JUMP_FORCE_POWER);
+            yield return new WaitForSeconds(0.4f);
         }
         if (!isColliedEnemy)
         {
@@ -350,11 +349,11 @@ public class PlayerControl : MonoBehaviour
         // animation's takeoff.
         if (playerIndex == 0)
         {
-            yield return new WaitForSeconds(Y_MISS_FORCE_POWER);
+            yield return new WaitForSeconds(0.2f);
         }
         else
         {
-            yield return new WaitForSeconds(GROUND_HEIGHT);
+            yield return new WaitForSeconds(0.1f);
         }
         AdjustjPositionToHorse();
         this.rigidbody.constraints = RigidbodyConstraints.FreezeRotation;
