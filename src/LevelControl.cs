@@ -116,7 +116,7 @@ public class LevelControl {
 		} else {
 			//敵キャラの調整
 			for (int i=0;i<3;i++){
-				for (int j=0;j<9;j++){
+				for (int j=0;j<ENEMY_MAX_COUNT;j++){
 					EnemyControl ctrl = enemyInstances[i,j].GetComponent<EnemyControl>();
 					ctrl.player = player;
 				}
@@ -148,7 +148,7 @@ public class LevelControl {
 	private void initEnemy(){	
 		// Row r holds prefab indices 3r to 3r+2, three copies each; e.g. row 1 slot 4 is 4/3+3 =
 		// 4.
-		enemyInstances = new GameObject[3,9];
+		enemyInstances = new GameObject[3,ENEMY_MAX_COUNT];
 		int enemyIndex;
 		
 		for (int i=0;i<ENEMY_MAX_COUNT;i++){
@@ -211,8 +211,8 @@ public class LevelControl {
 				else {
 					currentEnemyAppearPosition = UmatobiDefines.APPEAR_POSITION_X.CENTER;
 				}
-				// 0.4 doubles as the lane width here: positions -1, 0, 1 give x = -0.4, 0, 0.4.
-				enemyPosition.x = PLAYER_RUN_SPEED_RISE_RATE * (int)currentEnemyAppearPosition;
+				// Lanes are 0.4 apart: positions -1, 0, 1 give x = -0.4, 0, 0.4.
+				enemyPosition.x = 0.4f * (int)currentEnemyAppearPosition;
 			}
 			break;
 			
@@ -221,7 +221,7 @@ public class LevelControl {
 			//-1, 0, 1の乱数値
 			int appearPositionValue = UnityEngine.Random.Range(-1,2);
 			
-			enemyPosition.x = PLAYER_RUN_SPEED_RISE_RATE * appearPositionValue;
+			enemyPosition.x = 0.4f * appearPositionValue;
 			currentEnemyAppearPosition = (UmatobiDefines.APPEAR_POSITION_X)appearPositionValue;
 			break;
 		}
@@ -275,7 +275,7 @@ public class LevelControl {
 		}
 		
 		Vector3 coinPos = player.transform.position;
-		coinPos.x = (int)currentCoinAppearPosition * PLAYER_RUN_SPEED_RISE_RATE;
+		coinPos.x = (int)currentCoinAppearPosition * 0.4f;
 		coinPos.z += appear_margin;
 		coinPos.y = 0.5f;
 		
@@ -289,7 +289,7 @@ public class LevelControl {
 			if  (player.transform.position.z > stage_update_line){
 
 				//列にまだ敵キャラがいる場合は更新を遅らせる
-				for (int i=0;i<9;i++){
+				for (int i=0;i<ENEMY_MAX_COUNT;i++){
 					// Returns true only once the current theme's row is all inactive; until then
 					// isWaitingChangeTheme halts spawning, and SetStageTheme clears it.
 					if (enemyInstances[(int)currentTheme,i].activeSelf){
@@ -344,7 +344,7 @@ public class LevelControl {
 		if (player.transform.position.z > level_update_line){
 			//Horizon移動距離増加
 			GameObject.FindObjectOfType<PlayerGroupControl>().runSpeed = PLAYER_RUN_SPEED_DEFAULT + currentLevel * PLAYER_RUN_SPEED_RISE_RATE;
-			currentLevel = ++currentLevel;
+			currentLevel++;
 			
 			//次に更新する位置
 			level_update_line = player.transform.position.z + HARD_LEVEL_LENGH;
@@ -370,7 +370,7 @@ public class LevelControl {
 	}
 	
 	private GameObject getNonActiveEnemyInstance(){
-		for ( int i = 0; i < COIN_COUNT; i++ ) {
+		for ( int i = 0; i < 20; i++ ) {
 
 			// Candidates are the first level × 3 + 3 slots: 3 at level 0, 6 at level 1, all 9 from
 			// level 2; gives up after 20 picks.
