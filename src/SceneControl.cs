@@ -103,9 +103,9 @@ public class SceneControl : MonoBehaviour
 	private GUIStyle everyplayIconStyle;
 
 	void Awake(){
-		// Sizes scale from a 320-pixel-wide layout. The division is done in double, so at 640 wide
-		// coef is 2 and a 60 font becomes 120.
-		float coef= (float)(Screen.width/320.0);
+		// Sizes scale from a 320-pixel-wide layout, so at 640 wide coef is 2 and a 60 font becomes
+		// 120.
+		float coef= Screen.width/UmatobiDefines.DEFAULT_SCREEN_WIDTH;
 
 		resultCoinStyle=customSkin.FindStyle("Result_coin");
 		resultCoinStyle.fontSize=(int)(40*coef);
@@ -141,7 +141,7 @@ public class SceneControl : MonoBehaviour
 		characterStatus.Init();
 
 		// IMGUI is scaled to a 320x568 reference. At 640x1136 both axes scale by 2.
-		Vector2 ratio=new Vector2((float)Screen.width/320f,(float)Screen.height/568f);
+		Vector2 ratio=new Vector2(Screen.width/UmatobiDefines.DEFAULT_SCREEN_WIDTH,Screen.height/UmatobiDefines.DEFAULT_SCREEN_HEIGHT);
 		GUI.matrix=Matrix4x4.TRS(Vector3.zero,Quaternion.identity,new Vector3(ratio.x,ratio.y,1f));
 
 		gameCamera=GameObject.Find("Main Camera").GetComponent<Camera>();
@@ -182,7 +182,7 @@ public class SceneControl : MonoBehaviour
 
 		// Insets are multiplied in place, so this must run only once per scene load or the sizes
 		// compound.
-		float coef= (float)(Screen.width/320.0);
+		float coef= Screen.width/UmatobiDefines.DEFAULT_SCREEN_WIDTH;
 		var left=GameObject.Find("LeftButton").GetComponent<GUITexture>();
 		left.pixelInset = new Rect(left.pixelInset.x*coef,left.pixelInset.y*coef,left.pixelInset.width*coef,left.pixelInset.height*coef);
 		var right=GameObject.Find("RightButton").GetComponent<GUITexture>();
@@ -236,7 +236,7 @@ public class SceneControl : MonoBehaviour
 			characterInstances[i]=Instantiate(characterPrefabs[i]) as GameObject;
 			// Models are spaced 0.5 apart from the title plane's x. Index 0 sits at +1.5, index 3
 			// at 0 and index 5 at -1.
-			characterInstances[i].transform.position=new Vector3(0.5f*(3-i)+titlePlane.transform.position.x,titlePlane.transform.position.y,titlePlane.transform.position.z);
+			characterInstances[i].transform.position=new Vector3(CharacterSelectCameraControl.CHARACTER_DISTANCE*(3-i)+titlePlane.transform.position.x,titlePlane.transform.position.y,titlePlane.transform.position.z);
 			characterInstances[i].transform.parent=titleSceneRoot.transform;
 		}
 	}
@@ -417,7 +417,7 @@ public class SceneControl : MonoBehaviour
 			// from 0.1 toward 1.2, the first step adds 0.044.
 			if (Mathf.Abs(titleSpotLight.intensity-titleSpotLightValue)>0.03f) {
 				if(titleSpotLight.intensity>titleSpotLightValue){
-					titleSpotLight.intensity-=TITLE_LIGHT_CANNOT_SELECT*Mathf.Abs(titleSpotLight.intensity-titleSpotLightValue);
+					titleSpotLight.intensity-=0.1f*Mathf.Abs(titleSpotLight.intensity-titleSpotLightValue);
 				}
 				else{
 					titleSpotLight.intensity+=0.04f*Mathf.Abs(titleSpotLight.intensity-titleSpotLightValue);
@@ -515,7 +515,7 @@ public class SceneControl : MonoBehaviour
 						}
 					}
 				}
-			}else if((int)(step)>=3 && (int)(step)<=6 && childGO.name=="Score"){
+			}else if(step>=STEP.GAME && step<=STEP.RESULT && childGO.name=="Score"){
 				childGO.SetActive(true);
 			}
 			else{
@@ -526,7 +526,7 @@ public class SceneControl : MonoBehaviour
 	}
 
 	void showStageLabel(int stageIndex){
-		float coef= (float)(Screen.width/320.0);
+		float coef= Screen.width/UmatobiDefines.DEFAULT_SCREEN_WIDTH;
 		// In the final stage, repeated theme changes do not spawn further labels. Each label
 		// destroys itself after 1.5 s.
 		if(level_control.isFinalStage){
@@ -565,7 +565,7 @@ public class SceneControl : MonoBehaviour
 
 		// Places the first three Floor objects at z = -WIDTH, 0 and +WIDTH. At least three tagged
 		// floors must exist.
-		for(int i=0;i<3;i++){
+		for(int i=0;i<FloorControl.MODEL_NUM;i++){
 			Vector3 newPos=floors[i].transform.position;
 			newPos.z=FloorControl.WIDTH*(i-1);
 			floors[i].transform.position=newPos;
@@ -586,7 +586,7 @@ public class SceneControl : MonoBehaviour
 		Texture2D upscaled = new Texture2D((int)(texture.width/ratio), (int)(texture.height/ratio), texture.format, false);
 		for(int x=0;x<upscaled.width;x++){
 			for(int y=0;y<upscaled.height;y++){
-				Color srcPixel = (texture.GetPixelBilinear((float)x*ratio/texture.width,(float)y*ratio/texture.height));
+				Color srcPixel = (texture.GetPixelBilinear(x*ratio/texture.width,y*ratio/texture.height));
 
 				Color col=srcPixel * primaryColor;
 
@@ -628,7 +628,7 @@ public class SceneControl : MonoBehaviour
 				alpha-=deltaTime*2;
 
 				GUI.color = new Color(1,1,1,Mathf.Clamp(alpha,0.0f,1.0f));
-				GUI.DrawTexture(new Rect(0,0,(float)Screen.width,(float)Screen.height),whiteTexture);
+				GUI.DrawTexture(new Rect(0,0,Screen.width,Screen.height),whiteTexture);
 			}
 			else if (alpha>0.001f) {
 
@@ -636,7 +636,7 @@ public class SceneControl : MonoBehaviour
 				alpha-=deltaTime*0.1f;
 
 				GUI.color = new Color(1,1,1,Mathf.Clamp(alpha,0.0f,1.0f));
-				GUI.DrawTexture(new Rect(0,0,(float)Screen.width,(float)Screen.height),whiteTexture);
+				GUI.DrawTexture(new Rect(0,0,Screen.width,Screen.height),whiteTexture);
 				
 			}
 			else{
@@ -681,7 +681,7 @@ public class SceneControl : MonoBehaviour
 				// about 0.4. It is drawn only while isChangingTheme is true, which ends at about
 				// 0.8 s.
 				GUI.color = new Color(1,1,1,Mathf.Clamp(1.0f-Mathf.Abs(alpha-1),0.0f,1.0f));
-				GUI.DrawTexture(new Rect(0,0,(float)Screen.width,(float)Screen.height),whiteTexture);
+				GUI.DrawTexture(new Rect(0,0,Screen.width,Screen.height),whiteTexture);
 			
 			}
 			break;
@@ -727,7 +727,7 @@ public class SceneControl : MonoBehaviour
 			alpha-=t;
 			alpha=Mathf.Max(0f,alpha);
 			GUI.color = new Color(0,0,0,Mathf.Clamp(alpha*2,0.0f,1.0f));
-			GUI.DrawTexture(new Rect(0,0,(float)Screen.width,(float)Screen.height),blackTexture);
+			GUI.DrawTexture(new Rect(0,0,Screen.width,Screen.height),blackTexture);
 			if(alpha<0.01){
 				next_step=STEP.GAME;
 			}
